@@ -35,11 +35,7 @@ public class CharacterMovementScript : MonoBehaviour
     private Vector3 standingCenter = new Vector3(0, 1.0f, 0);
     private Vector3 crouchingCenter = new Vector3(0, 0.6f, 0);
     private Vector3 crawlingCenter = new Vector3(0, 0.4f, 0);
-    /// <summary>
-    /// Never assigned, so it stays at the float default of 0 and crawling sets the controller
-    /// height to 0.
-    /// </summary>
-    private float crawlingHeight;
+    private float crawlingHeight = 0.6f;
 
 
 
@@ -574,6 +570,10 @@ public class CharacterMovementScript : MonoBehaviour
                     }
 
                 }
+                else
+                {
+                    carryBody.position += new Vector3(0, 0.75f, 0); // Raise the carry point back to where it was before the enemy
+                }
 
                 // Detaches the body from the carry point so it stays where it was dropped.
                 currentBodyCarried.transform.SetParent(null);
@@ -610,8 +610,8 @@ public class CharacterMovementScript : MonoBehaviour
                     if (hit.transform.CompareTag("Enemy") && !hit.transform.gameObject.GetComponent<FieldOfView>().canSeePlayer)
                     {
                         currentBodyCarried = hit.transform.gameObject;
-                        // Lowers the carry point by 0.75 each time an enemy is picked up. It is
-                        // never raised back.
+                        // Lowers the carry point by 0.75 each time an enemy is picked up. Dropping
+                        // the enemy raises it back.
                         carryBody.position = new Vector3(carryBody.position.x, carryBody.position.y - 0.75f, carryBody.position.z); //Move carry body slightly under because of enemies hight
                         hit.transform.gameObject.GetComponent<EnemyLogicManager>().passive = true;
                         Debug.Log(hit.transform.gameObject.name + " has become passive");

@@ -81,7 +81,7 @@ public class EnemyInvestigator : MonoBehaviour
         yield return new WaitForSeconds(2f);
         Debug.Log("Stop and move");
         agent.isStopped = false;
-        // Targets the next waypoint, wrapping to 0 at the end.
-        agent.SetDestination(ep.target[(ep.currentTarget + 1) % ep.target.Length].transform.position);
+        // Resumes toward the waypoint still to be reached, wrapping to 0 past the last one.
+        agent.SetDestination(ep.target[ep.currentTarget % ep.target.Length].transform.position);
     }
 }

@@ -82,6 +82,7 @@ public class EnemyLogicManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (passive) { BecomePassive(); return; } // A passive enemy keeps every component off.
         General();
 
         if (!eD.playerDetected)

@@ -162,11 +162,9 @@ public class FieldOfView : MonoBehaviour
         if (canSeePlayer)
         {
             // Dividing by 3 gives bands of 3 units each: 15 or more gives 1, 12 to 15 gives 2, 9
-            // to 12 gives 3, 6 to 9 gives 4, 3 to 6 gives 5.
+            // to 12 gives 3, 6 to 9 gives 4, under 6 gives 5.
             float calculatedDistanceFromPlayer = distanceToPlayer / 3;
             
-            // Below 3 units (a scaled value under 1) no branch matches, so the level remains 0
-            // even with the player in view.
             if (calculatedDistanceFromPlayer >= 5)
             {
                 //Cant See
@@ -191,7 +189,7 @@ public class FieldOfView : MonoBehaviour
                 detectionLevel = 4;
                 return;
             }
-            else if (calculatedDistanceFromPlayer >= 1)
+            else
             {
                 //Full Attention
                 detectionLevel = 5;

@@ -379,11 +379,11 @@ public class PlayerCamera : MonoBehaviour
 
     void Reload()
     {
-        // Takes off a full magazine no matter how many rounds are left in the magazine or reserve.
-        // For example, 5 in the mag with 20 in reserve gives 20 - 12 = 8 with magazineSize 12, and
-        // the total can go negative.
-        info.totalAmmoCount -= info.magazineSize; // Total bullet count subtracts its magazine size
-        info.ammoInMagazine = info.magazineSize;
+        // Moves only the rounds the magazine lacks, and no more than the reserve holds. For example,
+        // 5 in a 12-round mag with 20 in reserve gives 12 and 13.
+        int rounds = Mathf.Min(info.magazineSize - info.ammoInMagazine, info.totalAmmoCount);
+        info.totalAmmoCount -= rounds; // Total bullet count subtracts the rounds moved
+        info.ammoInMagazine += rounds;
     }
 
 

@@ -92,13 +92,10 @@ public class SecurityCamera : MonoBehaviour
             {
                 RaycastHit hit;
                 // Only the first solid hit on detectionLayer counts; a hit that is not the player
-                // leaves canSeePlayer as it was.
+                // means the player is not seen.
                 if (Physics.Raycast(cameraViewPoint.position, direction, out hit, detectionRange, detectionLayer, QueryTriggerInteraction.Ignore))
                 {
-                    if (hit.collider.CompareTag("Player"))
-                    {
-                        canSeePlayer = true;
-                    }
+                    canSeePlayer = hit.collider.CompareTag("Player");
                 }
                 else
                 {
