@@ -269,7 +269,7 @@ namespace UnityEngine
         }
 
         static bool Serialized(FieldInfo f) =>
-            !f.IsNotSerialized && !f.IsInitOnly && (!IsUserType(f.DeclaringType) || f.IsPublic || f.IsDefined(typeof(SerializeField)));
+            !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (!IsUserType(f.DeclaringType) || f.IsPublic || f.IsDefined(typeof(SerializeField)));
 
         // The serializer leaves no public or [SerializeField] array, List<> or string as null.
         internal static void FillEmptySerialized(Component c)
