@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scenes
 {
-    public const int IgnoreRaycast = 2, PlayerLayer = 8, CoverLayer = 9, CoverWallLayer = 10, EnemyLayer = 11, CorpseLayer = 12, ClimbLayer = 13;
+    public const int IgnoreRaycast = 2, PlayerLayer = 8, CoverLayer = 9, CoverWallLayer = 10, EnemyLayer = 11, CorpseLayer = 12, ClimbLayer = 13, GroundLayer = 14;
     const int Obstacles = 1 << 0 | 1 << CoverLayer | 1 << CoverWallLayer | 1 << ClimbLayer;
 
     public static void Register()
@@ -75,7 +75,7 @@ public static class Scenes
     /// <summary>Build indexes 1 and 2: the mission level.</summary>
     public static void Level()
     {
-        var floor = Make("Floor", new Vector3(0, -0.5f, 0));
+        var floor = Make("Floor", new Vector3(0, -0.5f, 0), layer: GroundLayer);
         EngineHost.BakeNavMesh(Box(floor, new Vector3(80, 1, 80)));
         Box(Make("Wall", new Vector3(0, 1.5f, -5)), new Vector3(8, 3, 0.4f));
         Box(Make("CoverWall", new Vector3(6, 1, 4), layer: CoverWallLayer), new Vector3(4, 2, 0.5f));
