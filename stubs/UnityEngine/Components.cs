@@ -2,7 +2,6 @@
 // Material, AudioSource, AudioClip and AudioListener. Not Unity: they keep the values the scripts
 // set, and draw and play nothing.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -13,8 +12,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) => triggers.Add(name);
-        /// <summary>How many times the trigger was set.</summary>
-        public int TriggerCount(string name) => triggers.Count(t => t == name);
     }
 
     public class Camera : Behaviour
@@ -33,13 +30,11 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Color color = Color.white;
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0;
         public override string ToString() => $"Material({color})";
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material = new Material();
     }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
         string objectName = "";
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public int GetInstanceID() => id;
 
         static bool Dead(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
@@ -32,12 +31,6 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             GameObject copy = Cloner.Clone(source, position, rotation);
             return original is GameObject ? copy as T : copy.GetComponent(original.GetType()) as T;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            Transform t = (original as GameObject)?.transform ?? (original as Component).transform;
-            return Instantiate(original, t.position, t.rotation);
         }
 
         public static void Destroy(Object obj, float t = 0) => EngineHost.Destroy(obj, t);
@@ -58,8 +51,6 @@ namespace UnityEngine
             EngineHost.Register(this);
             foreach (var type in components.Where(c => !typeof(Transform).IsAssignableFrom(c))) AddComponent(type);
         }
-
-        public GameObject() : this("New Game Object") { }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
@@ -157,7 +148,6 @@ namespace UnityEngine
                 if (awoken && gameObject.activeInHierarchy) EngineHost.Send(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
     }
 
     public class YieldInstruction { }
@@ -173,7 +163,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void Invoke(string methodName, float time) => EngineHost.Invoke(this, methodName, time);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -188,7 +177,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public Transform root => parentTransform == null ? this : parentTransform.root;
         public bool IsChildOf(Transform other) => this == other || (parentTransform != null && parentTransform.IsChildOf(other));
 
         public Vector3 localPosition { get => localPos; set => localPos = value; }
@@ -240,7 +228,6 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
-        public void LookAt(Transform target) => LookAt(target.position);
     }
 
     public class RectTransform : Transform { }

@@ -34,7 +34,6 @@ namespace UnityEngine
         public static bool GetButtonUp(string buttonName) => !Now(buttonName) && Before(buttonName);
         public static bool GetKey(KeyCode key) => GetButton(key.ToString());
         public static bool GetKeyDown(KeyCode key) => GetButtonDown(key.ToString());
-        public static bool GetKeyUp(KeyCode key) => GetButtonUp(key.ToString());
     }
 
     /// <summary>Prints to standard output; a run of identical messages prints once, with its count.</summary>
@@ -101,8 +100,6 @@ namespace UnityEngine
             all[key] = value.ToString("R", CultureInfo.InvariantCulture);
             System.IO.File.WriteAllLines(File, all.Select(p => p.Key + "=" + p.Value));
         }
-
-        public static void DeleteAll() => System.IO.File.Delete(File);
     }
 }
 
