@@ -48,6 +48,11 @@ public static class Inspector
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type == typeof(LayerMask)) return (LayerMask)int.Parse(text, CultureInfo.InvariantCulture);
+        if (type == typeof(Vector3))
+        {
+            var xyz = text.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(xyz[0], xyz[1], xyz[2]);
+        }
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 

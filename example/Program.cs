@@ -26,8 +26,8 @@ public static class Program
                 Debug.Flush();
                 Console.WriteLine("? " + e.Message);
             }
+            Debug.Flush();
         }
-        Debug.Flush();
     }
 
     /// <summary>Runs one command line.</summary>
