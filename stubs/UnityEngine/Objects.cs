@@ -273,21 +273,18 @@ namespace UnityEngine
         internal static GameObject Clone(GameObject source, Vector3 position, Quaternion rotation)
         {
             var map = new Dictionary<Object, Object>();
-            var created = new List<Component>();
+            var created = new List<(Component original, Component clone)>();
             GameObject copy = CopyTree(source, null, map, created);
-            foreach (var c in created)
-            {
-                var original = (Component)map.First(p => p.Value == (Object)c).Key;
-                foreach (var f in Fields(c.GetType()).Where(Serialized))
-                    f.SetValue(c, CopyValue(f.GetValue(original), map));
-            }
+            foreach (var (original, clone) in created)
+                foreach (var f in Fields(clone.GetType()).Where(Serialized))
+                    f.SetValue(clone, CopyValue(f.GetValue(original), map));
             copy.transform.position = position;
             copy.transform.rotation = rotation;
             EngineHost.Instantiated(copy);
             return copy;
         }
 
-        static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<Component> created)
+        static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> created)
         {
             var copy = new GameObject(source.name + (parent == null ? "(Clone)" : ""), source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             copy.tag = source.tag;
@@ -304,7 +301,7 @@ namespace UnityEngine
                 var clone = (Component)Activator.CreateInstance(c.GetType());
                 copy.Attach(clone);
                 map[c] = clone;
-                created.Add(clone);
+                created.Add((c, clone));
             }
             foreach (Transform child in source.transform) CopyTree(child.gameObject, copy.transform, map, created);
             return copy;
