@@ -201,7 +201,7 @@ public static class Scenes
         Make("Interact", new Vector3(0, 1, 0), player, "interect");
         Make("EnemyAimTarget", new Vector3(0, 0.8f, 0), player, "EnemyAimTarget");
         var carry = Make("CarryBody", new Vector3(0, 1.2f, 0.9f), player);
-        GameObject Target(string name, float x, float y, float z) => Make(name, new Vector3(x, y, z), player);
+        GameObject CameraTarget(string name, float x, float y, float z) => Make(name, new Vector3(x, y, z), player);
         var bubble = Make("SoundBubble", Vector3.zero, player, layer: IgnoreRaycast);
         Add<CapsuleCollider>(bubble, c => { c.isTrigger = true; c.center = new Vector3(0, 0.9f, 0); });
         Add<PlayerSoundMaker>(bubble, s => { s.normalSoundBobbleSize = 3; s.gunSoundBobbleSize = 12; s.moveSound = 8; s.crouchSound = 4; s.crawlSound = 2; s.sprintSound = 16; });
@@ -224,12 +224,12 @@ public static class Scenes
         Add<PlayerCamera>(camera, c =>
         {
             c.aimFov = 40; c.tpsFov = 60; c.runningDistance = 4; c.distanceChangeSpeed = 2;
-            c.aimCamTarget = Target("AimCamTarget", 0.6f, 1.6f, -1.2f).transform;
-            c.crouchAimCamTarget = Target("CrouchAimCamTarget", 0.6f, 1, -1.2f).transform;
-            c.crawlingAimCamTarget = Target("CrawlAimCamTarget", 0.6f, 0.5f, -1.2f).transform;
-            c.lookCamTarget = Target("LookCamTarget", 0, 1.6f, 0).transform;
-            c.crouchLookCamTarget = Target("CrouchLookCamTarget", 0, 1, 0).transform;
-            c.crawlLookCamTarget = Target("CrawlLookCamTarget", 0, 0.5f, 0).transform;
+            c.aimCamTarget = CameraTarget("AimCamTarget", 0.6f, 1.6f, -1.2f).transform;
+            c.crouchAimCamTarget = CameraTarget("CrouchAimCamTarget", 0.6f, 1, -1.2f).transform;
+            c.crawlingAimCamTarget = CameraTarget("CrawlAimCamTarget", 0.6f, 0.5f, -1.2f).transform;
+            c.lookCamTarget = CameraTarget("LookCamTarget", 0, 1.6f, 0).transform;
+            c.crouchLookCamTarget = CameraTarget("CrouchLookCamTarget", 0, 1, 0).transform;
+            c.crawlLookCamTarget = CameraTarget("CrawlLookCamTarget", 0, 0.5f, 0).transform;
             c.collisionLayer = Obstacles | 1 << EnemyLayer;
             c.mat = bodyRenderer; c.weapons = new[] { handgun, rifle }; c.crossHair = crossHair; c.bulletCounter = counter; c.UI = ui;
         });
