@@ -4,14 +4,6 @@ using Xunit;
 
 public class EnemyTests : Game
 {
-    /// <summary>The level with Enemy1 alone, standing at (x, z) and facing yaw.</summary>
-    static void OneEnemy(float x, float z, float yaw)
-    {
-        Level(enemies: true);
-        Obj("Enemy2").SetActive(false);
-        Put("Enemy1", x, z, yaw);
-    }
-
     static EnemyDetector Detector => Get<EnemyDetector>("Enemy1");
     static FieldOfView Sight => Get<FieldOfView>("Enemy1");
     static NavMeshAgent Agent => Get<NavMeshAgent>("Enemy1");

@@ -25,6 +25,14 @@ public abstract class Game
         Obj("Enemies").SetActive(enemies);
     }
 
+    /// <summary>The level with Enemy1 alone, standing at (x, z) and facing yaw.</summary>
+    protected static void OneEnemy(float x, float z, float yaw = 0)
+    {
+        Level(enemies: true);
+        Obj("Enemy2").SetActive(false);
+        Put("Enemy1", x, z, yaw);
+    }
+
     protected static void Play(float seconds, params string[] input)
     {
         var axes = input.Where(i => i.Contains('=')).ToDictionary(i => i.Split('=')[0].Replace('_', ' '), i => float.Parse(i.Split('=')[1]));

@@ -10,9 +10,7 @@ public class MissionTests : Game
     [Fact]
     public void CheatsSetInTheInspectorTakeEffect()
     {
-        Level(enemies: true);
-        Obj("Enemy2").SetActive(false);
-        Put("Enemy1", 20, 30);
+        OneEnemy(20, 30);
         Put("Player", 20, 38);
         foreach (var cheat in new[] { "timeScale 0.5", "GodMode true", "InfiniteAmmo true", "DebugMode true", "EnemiesNoRecoil true", "OverrideLogicManager true", "customLogicPoint 2" })
             Program.Run("set Player Cheats." + cheat);

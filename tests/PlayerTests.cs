@@ -106,9 +106,7 @@ public class PlayerTests : Game
     [Fact]
     public void DroppingAnEnemyRaisesTheCarryPointBack()
     {
-        Level(enemies: true);
-        Obj("Enemy2").SetActive(false);
-        Put("Enemy1", 10, 6);
+        OneEnemy(10, 6);
         Put("Player", 10, 5);
         Play(0.1f);
         float height = Obj("CarryBody").transform.localPosition.y;
@@ -151,10 +149,8 @@ public class PlayerTests : Game
     [Fact]
     public void ShootingSpendsRoundsHurtsAndKillsAnEnemyAndMakesNoise()
     {
-        Level(enemies: true);
-        Obj("Enemy2").SetActive(false);
+        OneEnemy(0.6f, 6);
         Get<UnityEngine.AI.NavMeshAgent>("Enemy1").enabled = false;
-        Put("Enemy1", 0.6f, 6);
         Play(0.3f, "Aim");
         Assert.Equal(new Color(1, 0, 0), Get<UnityEngine.UI.Image>("CrossHairDot").color);
         Play(0.02f, "Aim", "Fire1");
