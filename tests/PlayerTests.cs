@@ -210,15 +210,13 @@ public class PlayerTests : Game
     public void CoverListsKeepTheCoversThePlayersRayDoesNotReachFirst()
     {
         Level();
-        Put("Player", -15, 10);
-        Obj("Wall").transform.position = new Vector3(-15, 1.5f, 15);
         Play(0.5f);
-        Assert.Contains(Obj("Cover2"), Mover.availableCovers);
-        Assert.DoesNotContain(Obj("Cover4"), Mover.availableCovers);
-        Assert.Equal(Mover.availableCovers, Get<PlayerFieldOfView>("Player").availableCovers);
-        Obj("Wall").transform.position = new Vector3(0, 1.5f, -5);
+        Assert.Empty(Mover.availableCovers);
+        Assert.Empty(Get<PlayerFieldOfView>("Player").availableCovers);
+        Put("Player", -6, -2);
         Play(0.22f);
-        Assert.DoesNotContain(Obj("Cover2"), Get<PlayerFieldOfView>("Player").availableCovers);
+        Assert.Equal(new[] { Obj("Cover3") }, Mover.availableCovers);
+        Assert.Equal(new[] { Obj("Cover3") }, Get<PlayerFieldOfView>("Player").availableCovers);
     }
 
     [Fact]
