@@ -198,7 +198,7 @@ public static class Scenes
         var body = Make("PlayerBody", Vector3.zero, player, "PlayerBody");
         Add<Animator>(body);
         var bodyRenderer = Add<Renderer>(body);
-        Make("Interact", new Vector3(0, 1, 0), player, "interect");
+        Make("Interact", new Vector3(0, 0.3f, 0), player, "interect");
         Make("EnemyAimTarget", new Vector3(0, 0.8f, 0), player, "EnemyAimTarget");
         var carry = Make("CarryBody", new Vector3(0, 1.2f, 0.9f), player);
         GameObject CameraTarget(string name, float x, float y, float z) => Make(name, new Vector3(x, y, z), player);

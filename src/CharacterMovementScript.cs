@@ -558,6 +558,8 @@ public class CharacterMovementScript : MonoBehaviour
             if (carryingBody) // if player is carrying a body
             {
                 carryingBody = false; // Revert flag
+                // Detaches the body from the carry point so it stays where it was dropped.
+                currentBodyCarried.transform.SetParent(null);
                 // Enemies were never made kinematic on pickup, so their rigidbodies are not
                 // re-enabled on drop either.
                 if (!currentBodyCarried.CompareTag("Enemy"))
@@ -575,8 +577,6 @@ public class CharacterMovementScript : MonoBehaviour
                     carryBody.position += new Vector3(0, 0.75f, 0); // Raise the carry point back to where it was before the enemy
                 }
 
-                // Detaches the body from the carry point so it stays where it was dropped.
-                currentBodyCarried.transform.SetParent(null);
                 currentBodyCarried = null; // Remove refarance
                 movementSpeed = walkSpeed; // Revert speed
 

@@ -318,6 +318,7 @@ public class EnemyLogicManager : MonoBehaviour
     void BecomePassive()
     {
         passive = true;
+        eP.agent.ResetPath(); // Stops where it is put; FieldOfView's coroutine still sets isStopped.
         fov.enabled = false;
         eH.enabled = false;
         eP.enabled = false;

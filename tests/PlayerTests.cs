@@ -84,9 +84,10 @@ public class PlayerTests : Game
     }
 
     [Fact]
-    public void CarryingTheHostageMakesItKinematicAndTheBlockersSolidUntilDropped()
+    public void CarryingTheHostageOrACorpseMakesItKinematicAndTheBlockersSolidUntilDropped()
     {
-        Level();
+        OneEnemy(2, 8);
+        Get<EnemyHealth>("Enemy1").TakeDamage(100);
         Put("Player", 10, 3);
         Play(0.02f, "E");
         Play(0.02f);
@@ -101,10 +102,21 @@ public class PlayerTests : Game
         Assert.Null(Obj("Hostage").transform.parent);
         Assert.Equal(dropped, Pos("Hostage"));
         Assert.True(Get<BoxCollider>("Hostage").enabled && Get<Collider>("Blocker1").isTrigger);
+        Put("Player", 2, 6.6f);
+        Play(0.02f, "E");
+        Play(0.02f);
+        Assert.Equal(Obj("CarryBody").transform, Obj("Corpse(Clone)").transform.parent);
+        Assert.True(Get<Rigidbody>("Corpse(Clone)").isKinematic);
+        Assert.Equal(4, Forward(1, "Vertical=1"), 0.1);
+        Play(0.02f, "E");
+        dropped = Pos("Corpse(Clone)");
+        Play(0.5f, "Vertical=1");
+        Assert.Equal(dropped, Pos("Corpse(Clone)"));
+        Assert.False(Get<Rigidbody>("Corpse(Clone)").isKinematic);
     }
 
     [Fact]
-    public void DroppingAnEnemyRaisesTheCarryPointBack()
+    public void ADroppedEnemyStaysWhereItWasCarriedAndTheCarryPointRisesBack()
     {
         OneEnemy(10, 6);
         Put("Player", 10, 5);
@@ -113,7 +125,10 @@ public class PlayerTests : Game
         Play(0.02f, "E");
         Assert.Equal(Obj("CarryBody").transform, Obj("Enemy1").transform.parent);
         Play(0.02f);
+        Vector3 carried = Pos("Enemy1");
         Play(0.02f, "E");
+        Play(1);
+        Assert.Equal(carried, Pos("Enemy1"));
         Put("Player", 10, 3);
         Play(0.02f);
         Play(0.02f, "E");

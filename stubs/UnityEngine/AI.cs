@@ -56,6 +56,8 @@ namespace UnityEngine.AI
             return true;
         }
 
+        public void ResetPath() => hasPath = false;
+
         internal void Step(float dt)
         {
             if (!enabled || !gameObject.activeInHierarchy || !hasPath || isStopped)
