@@ -104,10 +104,12 @@ public class EnemyLogicManager : MonoBehaviour
             #endregion
             #region De-Inhestigator Executer. Resume regular path.
 
-            // Reached every frame while undetected and not starting an investigation, so patrol is
-            // re-enabled each time.
-            eP.agent.isStopped = false;
-            eP.enabled = true;
+            // Once the investigation is completed, patrol is re-enabled every frame while undetected.
+            if (eI.investigationCompleted)
+            {
+                eP.agent.isStopped = false;
+                eP.enabled = true;
+            }
 
             #endregion
         }

@@ -72,9 +72,8 @@ public class FieldOfView : MonoBehaviour
         Vector3 directionToTarget = (aimTarget.transform.position - transform.position).normalized;
 
         distanceToPlayer = Vector3.Distance(transform.position, aimTarget.transform.position);
-        // Line of fire is checked from pos1 across the full distance, independent of range and
-        // view angle.
-        if (!Physics.Raycast(pos1.transform.position, directionToTarget, distanceToPlayer, obstructionMask))
+        // Line of fire is checked from pos1 to the aim target, independent of range and view angle.
+        if (!Physics.Raycast(pos1.transform.position, aimTarget.transform.position - pos1.transform.position, Vector3.Distance(pos1.transform.position, aimTarget.transform.position), obstructionMask))
         {
             availableToShoot = true;
         }

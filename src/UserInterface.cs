@@ -51,9 +51,9 @@ public class UserInterface : MonoBehaviour
         if (lowestDetection < 4.9 && !cMS.GetComponent<CharacterMovementScript>().BaseAlerted)
         {
             detectionMeter.SetActive(true);
-            // Alpha scales inversely with detection time: 5 gives 0, 2 gives 153, 0 gives fully
-            // opaque 255.
-            detectionMeter.GetComponent<Image>().color = new Color32(255, 255, 255, (byte)(255 - (lowestDetection * 51)));
+            // Alpha scales inversely with detection time: 5 gives 0, 2 gives 153, 0 and below give
+            // fully opaque 255.
+            detectionMeter.GetComponent<Image>().color = new Color32(255, 255, 255, (byte)(255 - (Mathf.Max(lowestDetection, 0) * 51)));
             if (lowestEnemy != null)
             {
                 Vector3 dir = lowestEnemy.transform.position - cam.transform.position;

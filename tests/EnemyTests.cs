@@ -33,6 +33,15 @@ public class EnemyTests : Game
     }
 
     [Fact]
+    public void LowCoverBlocksTheLineOfFire()
+    {
+        OneEnemy(6, -8, 0);
+        Put("Player", 6, 5);
+        Play(0.1f);
+        Assert.False(Sight.canSeePlayer || Sight.availableToShoot);
+    }
+
+    [Fact]
     public void DetectionLevelFallsByBandsOfThreeUnitsAndIsFullUnderThree()
     {
         Level(enemies: true);
@@ -78,6 +87,8 @@ public class EnemyTests : Game
         Put("Player", 20, 38);
         Play(1.5f);
         Assert.True(Detector.playerDetected);
+        Assert.True(Obj("DetectionMeter").activeSelf);
+        Assert.Equal(255, ((Color32)Get<UnityEngine.UI.Image>("DetectionMeter").color).a);
     }
 
     [Fact]
@@ -129,6 +140,21 @@ public class EnemyTests : Game
         Assert.True(Patroler.currentTarget >= 1);
         Play(6);
         Assert.True(Patroler.currentTarget >= 2);
+    }
+
+    [Fact]
+    public void APatrolPausedAtAWaypointWaitsUntilTheInvestigationIsCompleted()
+    {
+        OneEnemy(20, 37, 0);
+        Play(0.3f);
+        Assert.True(Patroler.onTarget && Patroler.currentCooldownTimer > 0);
+        Put("Player", 20, 25);
+        Detector.currentDetectionTime = 4.4f;
+        Play(0.02f);
+        Put("Player", 0, -6);
+        Play(3);
+        Assert.False(Get<EnemyInvestigator>("Enemy1").investigationCompleted || Patroler.enabled);
+        Assert.True(Agent.destination.z < 28);
     }
 
     [Fact]
