@@ -671,8 +671,7 @@ public class CharacterMovementScript : MonoBehaviour
 
     /// <summary>
     /// Rebuilds the cover list. A cover is left out when the first thing hit on the ray toward it
-    /// is tagged Cover, even if it is that same cover. A ray that hits nothing still adds the
-    /// cover.
+    /// is another object tagged Cover. A ray that hits nothing still adds the cover.
     /// </summary>
     private void FieldOfViewCheck()
     {
@@ -686,7 +685,7 @@ public class CharacterMovementScript : MonoBehaviour
             }
             if (Physics.Raycast(new Ray(transform.position, (cover.transform.position - transform.position)), out RaycastHit hit, Mathf.Infinity))
             {
-                if (hit.transform.CompareTag("Cover"))
+                if (hit.transform.CompareTag("Cover") && hit.transform != cover.transform)
                 {
                     availableCovers.Remove(cover);
                     continue;

@@ -35,9 +35,9 @@ public class Cheats : MonoBehaviour
         Time.timeScale = timeScale;
 
         // Cheat activations.
-        if ((GodMode) && health != null)
+        if (health != null)
         {
-            health.GodMode = true;
+            health.GodMode = GodMode;
         }
          if (InfiniteAmmo)
         {

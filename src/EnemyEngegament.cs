@@ -43,6 +43,11 @@ public class EnemyEngegament : MonoBehaviour
             }
         }
     }
+    private void OnDisable()
+    {
+        isEngaging = false; // The next enable starts a fresh engagement.
+    }
+
     void MoveTowardsEnemy()
     {
         // Closes in until within engagementDistance, then holds position.

@@ -18,9 +18,11 @@ public class EnemyShooting : MonoBehaviour
     public int bulletDamage = 50;
     public float recoil = 0.2f;
     int ammoInMagazine = 30;
+    bool reloading;
     public int magazineSize = 30;
     public float reloadTime = 3;
     GameObject enemyAimTarget;
+    Vector3 firePointRest;
     AudioSource src;
     public AudioClip enemyShotSound1;
     void Start()
@@ -30,6 +32,7 @@ public class EnemyShooting : MonoBehaviour
         FOV = GetComponent<FieldOfView>();
         cheats = GameObject.FindWithTag("Player").GetComponent<Cheats>();
         enemyAimTarget = GameObject.FindWithTag("EnemyAimTarget");
+        firePointRest = firePoint.localPosition;
 
     }
 
@@ -53,10 +56,9 @@ public class EnemyShooting : MonoBehaviour
             ammoInMagazine--;
         }
 
-        if (ammoInMagazine <= 0)
+        if (ammoInMagazine <= 0 && !reloading)
         {
-            // Started every physics step while empty, so several reload coroutines overlap and all
-            // refill the magazine.
+            // Started once while empty; the next starts after this one has refilled the magazine.
             StartCoroutine(Reload());
         }
         if (currentShootingRate > 0)
@@ -71,8 +73,9 @@ public class EnemyShooting : MonoBehaviour
         float recoilRandomY = Random.Range(-recoil, recoil);
 
 
-        // Recoil shifts the fire point in world x and y and is never undone, so offsets
-        // accumulate.
+        // Recoil shifts the fire point in world x and y from its place on the weapon, so offsets
+        // do not accumulate.
+        firePoint.localPosition = firePointRest;
         firePoint.position = new Vector3(firePoint.position.x + recoilRandomX, firePoint.position.y + recoilRandomY, firePoint.position.z);
 
     }
@@ -109,10 +112,11 @@ public class EnemyShooting : MonoBehaviour
     }
     public IEnumerator Reload()
     {
-
+        reloading = true;
         yield return new WaitForSeconds(reloadTime);
         
         ammoInMagazine = magazineSize;
+        reloading = false;
     }
 
 }

@@ -22,13 +22,13 @@ public class ExtractionZone : MonoBehaviour
         }
     }
 
-    private void OnTriggerStay()
+    private void Update()
     {
         if (playerInside && hostageInside)
         {
             
-            // GetKeyDown inside OnTriggerStay only works if a physics step lands in the frame
-            // where E was pressed, so a press can be missed.
+            // Checked every frame, so a press of E is seen whether or not a physics step lands in
+            // its frame.
             if (Input.GetKeyDown(KeyCode.E))
             {
                 Menus.MainMenu();

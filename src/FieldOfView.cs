@@ -138,6 +138,7 @@ public class FieldOfView : MonoBehaviour
                             if (rangeCheck.gameObject.CompareTag("Corpse"))
                             {
                                 canSeeCorpse = true;
+                                canSeePlayer = false; // The player was not seen before this corpse.
                                 return;
                             }
                         }

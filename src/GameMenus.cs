@@ -20,7 +20,7 @@ public class GameMenus : MonoBehaviour
     private void CheckQuit()
     {
         // Skipped in the editor so Escape still frees the cursor there without reloading.
-        if (!Application.isEditor && Input.GetKey(KeyCode.Escape))
+        if (!Application.isEditor && Input.GetKeyDown(KeyCode.Escape))
         {
             Cursor.lockState = CursorLockMode.None;
             Cursor.visible = true;

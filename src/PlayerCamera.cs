@@ -367,6 +367,10 @@ public class PlayerCamera : MonoBehaviour
 
             }
         }
+        else
+        {
+            UI.onTarget = false;
+        }
 
     }
 
@@ -473,9 +477,9 @@ public class PlayerCamera : MonoBehaviour
 
             if (hit.collider != null && !isAiming && !hit.collider.gameObject.CompareTag("Hostage") && hitDistance <= maxCollisionDistance) //If camera hits a collider wall/object
             {
-                // Places the camera just past the hit point and 0.5 units higher. This is skipped
-                // while aiming and for hostages.
-                transform.position = new Vector3(hit.point.x + (rayDirection.normalized.x * colliderXYOffset), hit.point.y + 0.5f, hit.point.z + (rayDirection.normalized.z * colliderXYOffset)); //Not cool but works
+                // Places the camera just in front of the hit point and 0.5 units higher. This is
+                // skipped while aiming and for hostages.
+                transform.position = new Vector3(hit.point.x - (rayDirection.normalized.x * colliderXYOffset), hit.point.y + 0.5f, hit.point.z - (rayDirection.normalized.z * colliderXYOffset)); //Not cool but works
 
 
                 if (mat != null)

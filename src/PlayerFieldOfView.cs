@@ -45,10 +45,9 @@ public class PlayerFieldOfView : MonoBehaviour
             }
 
             Ray ray = new Ray(origin: transform.position, direction: cover.transform.position - transform.position);
-            // The ray also hits the target cover itself, which carries the cover tag, so any cover
-            // tagged with the literal "Cover" counts as blocked.
+            // Only another cover hit first blocks it; a ray that reaches the cover itself keeps it.
             if (Physics.Raycast(ray: ray, hitInfo: out RaycastHit hit, maxDistance: Mathf.Infinity)
-                && hit.transform.CompareTag("Cover"))
+                && hit.transform.CompareTag("Cover") && hit.transform != cover.transform)
             {
                 availableCovers.Remove(cover);
             }

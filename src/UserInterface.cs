@@ -93,9 +93,9 @@ public class UserInterface : MonoBehaviour
                     {
                         enemiesDetecting.Add(Enemy);
                     }
-                    // lowestDetection only drops while an enemy is still detecting; it resets to 5
-                    // when the tracked enemy climbs above 4.95 or no enemies remain.
-                    if (eD.currentDetectionTime < lowestDetection)
+                    // lowestDetection follows the tracked enemy up and down and drops to any lower
+                    // one; it resets to 5 when the tracked enemy climbs above 4.95 or no enemies remain.
+                    if (eD.currentDetectionTime < lowestDetection || Enemy == lowestEnemy)
                     {
                         lowestDetection = eD.currentDetectionTime;
                         lowestEnemy = Enemy;

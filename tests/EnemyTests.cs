@@ -25,6 +25,8 @@ public class EnemyTests : Game
         Play(0.1f);
         Assert.False(Sight.canSeePlayer || Sight.availableToShoot);
         Obj("Wall").transform.position = new Vector3(0, 1.5f, -5);
+        Play(0.1f);
+        Assert.True(Sight.canSeePlayer);
         Put("Player", 20, 20);
         Object.Instantiate(Obj("Corpse"), new Vector3(20, 0, 34), Quaternion.identity);
         Play(0.1f);
@@ -220,6 +222,24 @@ public class EnemyTests : Game
         Play(1.5f);
         Assert.True(Get<CharacterMovementScript>("Player").BaseAlerted);
         Assert.True(Obj("Detected").activeSelf);
+    }
+
+    [Fact]
+    public void AnEnemyReloadsOnceWhenEmptyAndItsRecoilStaysAtTheGun()
+    {
+        OneEnemy(20, 30, 0);
+        Put("Player", 20, 38);
+        Get<Cheats>("Player").GodMode = true;
+        var shooting = Get<EnemyShooting>("Enemy1");
+        (shooting.shootingRate, shooting.reloadTime) = (0.02f, 1);
+        Vector3 rest = Obj("Enemy1FirePoint").transform.localPosition;
+        Play(0.02f);
+        Detector.ShotDetection();
+        Play(2.4f);
+        Assert.Equal(0, Field(shooting, "ammoInMagazine"));
+        Assert.True(Vector3.Distance(rest, Obj("Enemy1FirePoint").transform.localPosition) < 0.3f);
+        Play(1);
+        Assert.True((int)Field(shooting, "ammoInMagazine") > 0);
     }
 
     [Fact]

@@ -28,8 +28,10 @@ public class MissionTests : Game
         var logic = Get<EnemyLogicManager>("Enemy1");
         Assert.Equal(2 * (float)Field(logic, "cowardness"), logic.logicPoint, 3);
         Program.Run("set Player Cheats.DebugMode false");
+        Program.Run("set Player Cheats.GodMode false");
         Play(0.04f);
         Assert.False(Obj("DebugGraph").activeSelf);
+        Assert.False(Get<Health>("Player").GodMode);
     }
 
     [Fact]
@@ -150,7 +152,8 @@ public class MissionTests : Game
         Play(0.02f, "E");
         Play(0.1f);
         Assert.Equal(1, EngineHost.ActiveSceneIndex);
-        Play(0.02f, "E");
+        Get<Cheats>("Player").timeScale = Time.timeScale = 0.5f;
+        Play(0.02f, "E"); // a frame of 0.01 s, with no physics step
         Assert.Equal(0, EngineHost.ActiveSceneIndex);
         Assert.True(Cursor.visible && Cursor.lockState == CursorLockMode.None);
     }

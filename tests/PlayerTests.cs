@@ -222,16 +222,17 @@ public class PlayerTests : Game
     }
 
     [Fact]
-    public void CoverListsKeepTheCoversThePlayersRayDoesNotReachFirst()
+    public void CoverListsKeepTheCoversNoOtherCoverHidesFromThePlayer()
     {
         Level();
         Play(0.5f);
-        Assert.Empty(Mover.availableCovers);
-        Assert.Empty(Get<PlayerFieldOfView>("Player").availableCovers);
-        Put("Player", -6, -2);
+        var all = new[] { Obj("Cover1"), Obj("Cover2"), Obj("Cover3"), Obj("Cover4") };
+        Assert.Equal(all, Mover.availableCovers);
+        Assert.Equal(all, Get<PlayerFieldOfView>("Player").availableCovers);
+        Put("Player", 15, 30);
         Play(0.22f);
-        Assert.Equal(new[] { Obj("Cover3") }, Mover.availableCovers);
-        Assert.Equal(new[] { Obj("Cover3") }, Get<PlayerFieldOfView>("Player").availableCovers);
+        Assert.Equal(new[] { all[0], all[1], all[3] }, Mover.availableCovers);
+        Assert.Equal(new[] { all[0], all[1], all[3] }, Get<PlayerFieldOfView>("Player").availableCovers);
     }
 
     [Fact]
