@@ -129,7 +129,7 @@ public class PlayerCamera : MonoBehaviour
         AimCamera(); // Aim camera logic, movement etc...
         // Collision runs after both camera paths have placed the camera, so it can pull the camera
         // back in front of walls.
-        CameraCollusion(); // deal with camera hitting objects
+        CameraCollision(); // deal with camera hitting objects
         UpdateUI();
 
         if (isAiming)
@@ -462,7 +462,7 @@ public class PlayerCamera : MonoBehaviour
 
 
 
-    void CameraCollusion()
+    void CameraCollision()
     {
 
         // Casts from the player to the camera. The first blocking collider sets how close the
@@ -473,7 +473,7 @@ public class PlayerCamera : MonoBehaviour
 
         if (Physics.Raycast(playerTransform.position, rayDirection.normalized, out RaycastHit hit, rayDistance, collisionLayer, QueryTriggerInteraction.Ignore))
         {
-            hitDistance = Vector3.Distance(playerTransform.position, hit.point); ;
+            hitDistance = Vector3.Distance(playerTransform.position, hit.point);
 
             if (hit.collider != null && !isAiming && !hit.collider.gameObject.CompareTag("Hostage") && hitDistance <= maxCollisionDistance) //If camera hits a collider wall/object
             {
