@@ -53,11 +53,11 @@ public class EnemyCoverManager : MonoBehaviour
 
         if (collidersFound.Length != 0)
         {
-            for (int covers = 0; covers < collidersFound.Length; covers++)
+            for (int i = 0; i < collidersFound.Length; i++)
             {
                 // Throws if a collider on targetMask lacks a Cover component.
-                collidersFound[covers].gameObject.GetComponent<Cover>().enemyDistancePoint =  Vector3.Distance(player.transform.position, collidersFound[covers].transform.position);
-                Vector3 direction = collidersFound[covers].transform.position - player.transform.position;
+                collidersFound[i].gameObject.GetComponent<Cover>().enemyDistancePoint =  Vector3.Distance(player.transform.position, collidersFound[i].transform.position);
+                Vector3 direction = collidersFound[i].transform.position - player.transform.position;
                 RaycastHit coverHit;
                               
                 // Unlimited-length ray with every layer, so the first thing between player and
@@ -66,11 +66,11 @@ public class EnemyCoverManager : MonoBehaviour
                 {
                     if (coverHit.collider.CompareTag("Cover"))
                     {
-                        collidersFound[covers].GetComponent<Cover>().availableCover = false;
+                        collidersFound[i].GetComponent<Cover>().availableCover = false;
                     }
                     else
                     {
-                        collidersFound[covers].GetComponent<Cover>().availableCover = true;
+                        collidersFound[i].GetComponent<Cover>().availableCover = true;
                     }
                 }
 

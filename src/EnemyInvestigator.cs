@@ -62,10 +62,10 @@ public class EnemyInvestigator : MonoBehaviour
         currentArea = Instantiate(InvestigationArea, areaTransform.position, Quaternion.identity);
         // Y scale is fixed at 2; only the horizontal spread follows Scale.
         currentArea.transform.localScale = new Vector3(Scale, 2, Scale);
-        Bounds scale = currentArea.GetComponent<Collider>().bounds;
+        Bounds areaBounds = currentArea.GetComponent<Collider>().bounds;
 
         // Point is taken at the bottom of the collider bounds so it lies near the ground.
-        investigationPoint = new Vector3(UnityEngine.Random.Range(scale.min.x, scale.max.x), scale.min.y, UnityEngine.Random.Range(scale.min.z, scale.max.z));
+        investigationPoint = new Vector3(UnityEngine.Random.Range(areaBounds.min.x, areaBounds.max.x), areaBounds.min.y, UnityEngine.Random.Range(areaBounds.min.z, areaBounds.max.z));
 
 
 

@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class TextFallowPlayer : MonoBehaviour
 {
-    private Transform player;
+    private Transform cam;
     
     // Start is called before the first frame update
     void Start()
     {
-        player = GameObject.FindWithTag("MainCamera").transform;
+        cam = GameObject.FindWithTag("MainCamera").transform;
     }
 
     // Update is called once per frame
@@ -15,7 +15,7 @@ public class TextFallowPlayer : MonoBehaviour
     {
         // The direction runs from the camera to the text, so LookRotation turns the text's forward
         // away from the viewer and it reads correctly; zeroing y keeps it upright.
-        Vector3 faceDirection = transform.position - player.position;
+        Vector3 faceDirection = transform.position - cam.position;
         faceDirection.y = 0;
         Quaternion newRotation = Quaternion.LookRotation(faceDirection);
         // Turns at up to 3000 degrees per second, which is close to snapping.

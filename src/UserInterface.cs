@@ -19,7 +19,7 @@ public class UserInterface : MonoBehaviour
     public GameObject detectionMeter;
 
     private GameObject cam;
-    private GameObject cMS;
+    private GameObject player;
     private List<GameObject> enemiesDetecting = new List<GameObject>();
 
     private int EnemyCount;
@@ -33,7 +33,7 @@ public class UserInterface : MonoBehaviour
     void Start()
     {
         cam = GameObject.FindWithTag("MainCamera");
-        cMS = GameObject.FindWithTag("Player");
+        player = GameObject.FindWithTag("Player");
     }
     void Update()
     {
@@ -48,7 +48,7 @@ public class UserInterface : MonoBehaviour
 
     void Detection()
     {
-        if (lowestDetection < 4.9 && !cMS.GetComponent<CharacterMovementScript>().BaseAlerted)
+        if (lowestDetection < 4.9 && !player.GetComponent<CharacterMovementScript>().BaseAlerted)
         {
             detectionMeter.SetActive(true);
             // Alpha scales inversely with detection time: 5 gives 0, 2 gives 153, 0 and below give
