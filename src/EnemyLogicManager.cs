@@ -42,7 +42,7 @@ public class EnemyLogicManager : MonoBehaviour
     {
         GetReferances();
         // Randomised per enemy so identical situations give different scores across enemies.
-        SetCowerdness();
+        SetCowardness();
         // For Init.
         fov.enabled = true;
         eH.enabled = true;
@@ -74,7 +74,7 @@ public class EnemyLogicManager : MonoBehaviour
         pC = GameObject.FindWithTag("Player").GetComponent<Cheats>();
         cMS = GameObject.FindWithTag("Player").GetComponent<CharacterMovementScript>();
     }
-    void SetCowerdness() // CCreated a sense of Cowardness to prevent robot like movement.
+    void SetCowardness() // CCreated a sense of Cowardness to prevent robot like movement.
     {
         cowardness = Random.Range(0.5f, 1.5f);
     }
@@ -87,7 +87,7 @@ public class EnemyLogicManager : MonoBehaviour
 
         if (!eD.playerDetected)
         {
-            #region Inhestigator Executer
+            #region Investigator Executer
 
             // Triggers once the detection timer drops below lookTime, i.e. the enemy is suspicious
             // but has not detected yet.
@@ -102,7 +102,7 @@ public class EnemyLogicManager : MonoBehaviour
             }
 
             #endregion
-            #region De-Inhestigator Executer. Resume regular path.
+            #region De-Investigator Executer. Resume regular path.
 
             // Once the investigation is completed, patrol is re-enabled every frame while undetected.
             if (eI.investigationCompleted)

@@ -63,7 +63,7 @@ public class FieldOfView : MonoBehaviour
         {
             // Before detection is triggered the agent halts while the player is in view and
             // resumes once sight is lost.
-            agent.isStopped = (canSeePlayer);
+            agent.isStopped = canSeePlayer;
         }
 
         var rangeChecks = Physics.OverlapSphere(pos2.transform.position, radius, targetMask);

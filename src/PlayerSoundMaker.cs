@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerSoundMaker : MonoBehaviour
 {
-    private CharacterMovementScript CMs;
+    private CharacterMovementScript cMS;
     public float normalSoundBobbleSize  = 0.5f;
     public float gunSoundBobbleSize     = 5f;
     public bool isFiring;
@@ -20,7 +20,7 @@ public class PlayerSoundMaker : MonoBehaviour
     
     void Start()
     {
-        CMs = GameObject.FindWithTag("Player").GetComponent<CharacterMovementScript>();
+        cMS = GameObject.FindWithTag("Player").GetComponent<CharacterMovementScript>();
     }
 
     void Update()
@@ -46,23 +46,23 @@ public class PlayerSoundMaker : MonoBehaviour
             
             // Branches are checked in priority order; a combination matching none, such as
             // crawling while sprinting and moving, keeps the previous frame's value.
-            if (CMs.isMoving && CMs.isCrouching == false && CMs.isCrawling == false && CMs.isSprinting == false)
+            if (cMS.isMoving && cMS.isCrouching == false && cMS.isCrawling == false && cMS.isSprinting == false)
             {
                 currentSound = moveSound;
             }
-            else if (CMs.isCrouching && CMs.isCrawling == false && CMs.isSprinting == false && CMs.isMoving == true)
+            else if (cMS.isCrouching && cMS.isCrawling == false && cMS.isSprinting == false && cMS.isMoving == true)
             {
                 currentSound = crouchSound;
             }
-            else if (CMs.isCrawling && CMs.isSprinting == false && CMs.isMoving == true)
+            else if (cMS.isCrawling && cMS.isSprinting == false && cMS.isMoving == true)
             {
                 currentSound = crawlSound;
             }
-            else if(CMs.isSprinting && CMs.isMoving == true)
+            else if(cMS.isSprinting && cMS.isMoving == true)
             {
                 currentSound = sprintSound;
             }
-            else if (CMs.isMoving == false)
+            else if (cMS.isMoving == false)
             {
                 currentSound = 0;
             }
